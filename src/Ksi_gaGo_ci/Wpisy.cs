@@ -19,11 +19,11 @@ namespace KsięgaGości
             int id = 0;
 
             // Max over an empty table throws, so an empty table starts numbering at 0; with rows,
-            // ids 0,1,4 give 5.
+            // ids 0,1,4 give 5. Entries still pending in this context take the ids after those.
             if (sql.Wpis.Count() > 0)
                 id = sql.Wpis.Max(wpis => wpis.Id) + 1;
 
-            nowyWpis.Id = id;
+            nowyWpis.Id = id + sql.GetChangeSet().Inserts.Count;
 
             sql.Wpis.InsertOnSubmit(nowyWpis);
 
