@@ -78,7 +78,7 @@ class Połączenie(S.StreamRequestHandler):
     def handle(self):
         c = sqlite3.connect(DB, 30, sqlite3.PARSE_DECLTYPES, None)
         while True:
-            t, b, st = None, b'', 0
+            b, st = b'', 0
             while not st & 1:
                 h = self.rfile.read(8)
                 if len(h) < 8:
